@@ -67,7 +67,7 @@ public static class Game
         var script = method == null ? null : Engine.Objects.Select(o => o.GetComponent(type)).FirstOrDefault(c => c != null);
         if (script == null) return false;
         try { method.Invoke(script, args); }
-        catch (TargetInvocationException e) { Engine.Log($"exception in {type.Name}: {e.InnerException.Message}"); }
+        catch (TargetInvocationException e) { Engine.Report((MonoBehaviour)script, e.InnerException); }
         return true;
     }
 

@@ -234,7 +234,7 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Report(script, e.InnerException); }
         }
 
-        static void Report(MonoBehaviour script, Exception e) =>
+        public static void Report(MonoBehaviour script, Exception e) =>
             Log($"exception in {script.GetType().Name}: {e.GetType().Name}: {e.Message}");
 
         internal static void Resume(Job job)

@@ -59,10 +59,9 @@ namespace UnityEngine
     public class AudioSource : Component
     {
         public AudioClip clip;
-        public bool isPlaying;
         public void PlayOneShot(AudioClip clip) => Engine.Log("sound " + clip.name);
-        public void Play() { isPlaying = true; Engine.Log("music " + clip.name); }
-        public void Stop() => isPlaying = false;
+        public void Play() => Engine.Log("music " + clip.name);
+        public void Stop() { }
     }
 
     public class AudioClip : Object { public AudioClip(string name) : base(name) { } }
