@@ -12,6 +12,7 @@ public class BossMove : MonoBehaviour, IPointerClickHandler
     public Slider hpslide;
     Animator anim;
     bool release;
+    bool dead;
     // Start is called before the first frame update
     void Start()
     {
@@ -48,8 +49,9 @@ public class BossMove : MonoBehaviour, IPointerClickHandler
 
         // Exact comparison works because hp starts whole and only drops by 1 per click; clicking
         // below zero skips this branch.
-        if (hp == 0)
+        if (hp == 0 && !dead)
         {
+            dead = true;
             FindObjectOfType<AudioManager>().Playsound(2);
             FindObjectOfType<AudioManager>().SwapSound(6);
             anim.SetBool("0", true);

@@ -20,9 +20,7 @@ public class PlayerCollision : MonoBehaviour , IPointerClickHandler
 
     private void OnTriggerEnter2D(Collider2D coll)
     {
-        // This checks the HP of whichever EnemyStats FindObjectOfType returns first, which need
-        // not be the one that hit the player.
-        if(coll.gameObject.tag == "Enemy" && FindObjectOfType<EnemyStats>().enemyHP > 0)
+        if(coll.gameObject.tag == "Enemy" && coll.GetComponent<EnemyStats>().enemyHP > 0)
         {
             StartCoroutine(Waitforjeb());
             Destroy(coll.gameObject, 1);
@@ -30,9 +28,7 @@ public class PlayerCollision : MonoBehaviour , IPointerClickHandler
 
         }
 
-        // Like the Enemy check above, this reads the first HumanStat found, not necessarily the
-        // one that collided.
-        if (coll.gameObject.tag == "Enemy2" && FindObjectOfType<HumanStat>().hp>0)
+        if (coll.gameObject.tag == "Enemy2" && coll.GetComponent<HumanStat>().hp>0)
         {
             StartCoroutine(Waitforjeb());
             Destroy(coll.gameObject, 1);

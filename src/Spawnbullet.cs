@@ -23,9 +23,7 @@ public class Spawnbullet : MonoBehaviour
             return;
         }
 
-        // FindObjectOfType returns null when no HumanStat exists, so this line would throw at that
-        // point.
-        if(FindObjectOfType<HumanStat>().hp <= 0)
+        if(GetComponent<HumanStat>().hp <= 0)
         {
             return;
         }

@@ -200,6 +200,24 @@ public class JobTests
         Assert.Equal(5, Manager.playerHP);
     }
 
+    // An older enemy of the same kind is on screen; the one that hits or fires decides, dead or alive.
+    [Fact]
+    public void EachEnemyHitsAndFiresByItsOwnHP()
+    {
+        Do("wait 2.1");
+        var dead = UnityEngine.Object.Instantiate(Spawner.enemy[0], new Vector2(150, 300), Quaternion.identity, Spawner.transform);
+        while (dead.GetComponent<EnemyStats>().enemyHP > 0) Engine.Tap(dead.gameObject);
+        Engine.Frame();
+        Assert.Equal(5, Manager.playerHP);
+        Engine.Tap(Find("Human"));
+        Spawner.bosstimes = 1;
+        UnityEngine.Object.Instantiate(Spawner.human, new Vector2(150, 300), Quaternion.identity, Spawner.transform);
+        Engine.Frame();
+        Assert.Equal(4, Manager.playerHP);
+        Do("wait 0.1");
+        Assert.NotNull(Find("Bullet"));
+    }
+
     [Fact]
     public void Job7_BossWave()
     {
@@ -231,6 +249,8 @@ public class JobTests
         Assert.Contains("sound 2", log);
         Assert.Equal("music 6", log.Last(l => l.StartsWith("music")));
         Do("wait 0.5");
+        Assert.Single(log, "sound 2");
+        Assert.Single(log, "music 6");
         Assert.Null(Find("Boss"));
         Assert.Null(Find("Minion"));
         Until(() => LiveWalker != null);
