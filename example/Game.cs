@@ -42,7 +42,7 @@ public static class Game
                 Engine.Run(seconds);
                 break;
             case "tap" when words.Length == 2:
-                Engine.Tap(Engine.Objects.FirstOrDefault(o => o.activeInHierarchy && o.name.StartsWith(words[1])));
+                Engine.Tap(Find(words[1]));
                 break;
             case "press" when words.Length is 2 or 3:
                 if (!Press(words[1].Split('.'), words.Skip(2).Select(Argument).ToArray())) return false;
@@ -56,6 +56,9 @@ public static class Game
         Engine.Frame();
         return true;
     }
+
+    // The first active object whose name starts with the given one, as `tap` picks it.
+    public static GameObject Find(string name) => Engine.Objects.FirstOrDefault(o => o.activeInHierarchy && o.name.StartsWith(name));
 
     static object Argument(string word) => bool.TryParse(word, out var b) ? b : int.TryParse(word, out var i) ? i : word;
 

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
+using static Game;
 
 // The engine stand-in is static.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -29,7 +30,6 @@ public class JobTests
     }
 
     static List<GameObject> All(string name) => Engine.Objects.Where(o => o.activeInHierarchy && o.name.StartsWith(name)).ToList();
-    static GameObject Find(string name) => All(name).FirstOrDefault();
     static string Text(string name) => Find(name).GetComponent<Text>().text;
     static bool Flag(string name, string flag) => Find(name).GetComponent<Animator>().flags.GetValueOrDefault(flag);
     static GameManager Manager => UnityEngine.Object.FindObjectOfType<GameManager>();
