@@ -25,7 +25,7 @@ public class SpawnEnemy : MonoBehaviour
         InvokeRepeating("Spawn", 2, Random.Range(5f,7f));
         InvokeRepeating("SpawnHu", 0, Random.Range(3f, 6f));
         // The first boss wave starts at 46 seconds, then every 50 seconds, with the boss arriving
-        // 4 seconds later through WaitTwoSec.
+        // 4 seconds later through WaitForBoss.
         InvokeRepeating("SpawnBoss", 46, 50);
     }
 
@@ -77,7 +77,7 @@ public class SpawnEnemy : MonoBehaviour
         }
         // Regular and human spawns pause until the boss dies and BossMove turns spawne back on.
         spawne = false;
-        StartCoroutine(WaitTwoSec());
+        StartCoroutine(WaitForBoss());
         FindObjectOfType<AudioManager>().SwapSound(5);
         // bosstimes scales the boss HP and the number of bullets fired per volley.
         bosstimes++;
@@ -98,7 +98,7 @@ public class SpawnEnemy : MonoBehaviour
 
     }
 
-    IEnumerator WaitTwoSec()
+    IEnumerator WaitForBoss()
     {
         yield return new WaitForSeconds(4);
         bossspawn = true;
