@@ -22,7 +22,7 @@ public class PlayerCollision : MonoBehaviour , IPointerClickHandler
     {
         if(coll.gameObject.tag == "Enemy" && coll.GetComponent<EnemyStats>().enemyHP > 0)
         {
-            StartCoroutine(Waitforjeb());
+            StartCoroutine(ShowDamage());
             Destroy(coll.gameObject, 1);
             FindObjectOfType<GameManager>().playerHP -= 1;
 
@@ -30,7 +30,7 @@ public class PlayerCollision : MonoBehaviour , IPointerClickHandler
 
         if (coll.gameObject.tag == "Enemy2" && coll.GetComponent<HumanStat>().hp>0)
         {
-            StartCoroutine(Waitforjeb());
+            StartCoroutine(ShowDamage());
             Destroy(coll.gameObject, 1);
             FindObjectOfType<GameManager>().playerHP -= 1;
         }
@@ -38,14 +38,14 @@ public class PlayerCollision : MonoBehaviour , IPointerClickHandler
         // Enemy3 objects are not destroyed here and take one HP on every trigger entry.
         if (coll.gameObject.tag == "Enemy3")
         {
-            StartCoroutine(Waitforjeb());
+            StartCoroutine(ShowDamage());
            
             FindObjectOfType<GameManager>().playerHP -= 1;
         }
 
     }
 
-    public IEnumerator Waitforjeb()
+    public IEnumerator ShowDamage()
     {
         anim.SetBool("takeda", true);
         yield return new WaitForSeconds(0.2f);
