@@ -65,7 +65,7 @@ public class BossMove : MonoBehaviour, IPointerClickHandler
     }
 
 
-    IEnumerator WaitSummon(float sum)
+    IEnumerator WaitSummon(float delay)
     {
         anim.SetBool("atk", true);
         release = true;
@@ -73,7 +73,7 @@ public class BossMove : MonoBehaviour, IPointerClickHandler
         anim.SetBool("atk", false);
         // Minions are parented to the boss, so they are removed when the boss is destroyed.
         Instantiate(mon, new Vector2(transform.position.x - 20, Screen.height / 6.2f), Quaternion.identity, transform);
-        yield return new WaitForSeconds(sum);
+        yield return new WaitForSeconds(delay);
         release = false;
     }
 
