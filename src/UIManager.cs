@@ -83,10 +83,8 @@ public class UIManager : MonoBehaviour
     public void Restart()
     {
         
-        int i = PlayerPrefs.GetInt("des");
-        int k = i + FindObjectOfType<GameManager>().towerDestroyed;
         // Adds this run's kills to the stored total that DestroyManager shows.
-        PlayerPrefs.SetInt("des", k);
+        PlayerPrefs.SetInt("des", PlayerPrefs.GetInt("des") + FindObjectOfType<GameManager>().towerDestroyed);
      
     }
 
