@@ -17,10 +17,11 @@ public class JobTests
 
     public JobTests()
     {
-        PlayerPrefs.DeleteAll();
         Advertisement.Next = ShowResult.Finished;
         Engine.Log = log.Add;
         Game.Open();
+        // Open runs a last frame of the scene before, which writes PlayerPrefs.
+        PlayerPrefs.DeleteAll();
         Do("press UIManager.Clickplay");
     }
 
