@@ -11,11 +11,11 @@ using static Game;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test plays the example's own scenes through the stand-in's frame loop, as the start command does.
-public class JobTests
+public class GameTests
 {
     readonly List<string> log = new();
 
-    public JobTests()
+    public GameTests()
     {
         Advertisement.Next = ShowResult.Finished;
         Engine.Log = log.Add;
@@ -65,7 +65,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job1_PlayRunsTheClockAndKeepsTheBestWhenBeaten()
+    public void PlayRunsTheClockAndKeepsTheBestWhenBeaten()
     {
         Assert.Equal(1, Engine.Scene);
         PlayerPrefs.SetFloat("high", 3);
@@ -77,7 +77,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job2_TowersRollInFromTheRightAtOneInterval()
+    public void TowersRollInFromTheRightAtOneInterval()
     {
         var spawned = new List<(GameObject tower, float time)>();
         Until(() =>
@@ -97,7 +97,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job3_TappedTowerBreaksAtItsThresholdAndCountsOnce()
+    public void TappedTowerBreaksAtItsThresholdAndCountsOnce()
     {
         Do("wait 2.1");
         var tower = Find("Tower");
@@ -121,7 +121,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job4_FiveWalkersFillTheHealCharge()
+    public void FiveWalkersFillTheHealCharge()
     {
         var charge = Find("Charge").GetComponent<Slider>();
         var spawned = new List<float>();
@@ -144,7 +144,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job5_HealNeedsAFullChargeAndAMissingHeart()
+    public void HealNeedsAFullChargeAndAMissingHeart()
     {
         Until(() => Manager.hpcharge > 0.7f, "Enemy", "Enemy2");
         Until(() => Manager.playerHP < 5);
@@ -165,7 +165,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job6_WhatReachesThePlayerCostsAHeartUntilGameOver()
+    public void WhatReachesThePlayerCostsAHeartUntilGameOver()
     {
         Engine.Frame();
         var walker = LiveWalker;
@@ -220,7 +220,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job7_BossWave()
+    public void BossWaveSummonsMinionsAndFallsAtZeroHP()
     {
         Defend(() => Spawner.bosstimes == 1);
         Assert.InRange(Manager.time, 46, 46.05);
@@ -258,7 +258,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job8_WalkersFireAfterTheFirstBoss()
+    public void WalkersFireAfterTheFirstBoss()
     {
         Defend(() => Find("Bullet") != null || Spawner.bosstimes == 1);
         Assert.Equal(1, Spawner.bosstimes);
@@ -296,7 +296,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job9_RestartAddsTheRoundsTowersToTheMenuTotal()
+    public void RestartAddsTheRoundsTowersToTheMenuTotal()
     {
         PlayerPrefs.SetInt("des", 4);
         Do("wait 2.1");
@@ -307,7 +307,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_RewardAdLoadsTheMenuUnlessItFails()
+    public void RewardAdLoadsTheMenuUnlessItFails()
     {
         Do("ad failed", "press ShowAdsOnStart.OnReward");
         Assert.Equal(1, Engine.Scene);
@@ -321,7 +321,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_HowToPanelAndGuide()
+    public void HowToPanelAndGuide()
     {
         Do("ad finished", "press ShowAdsOnStart.OnReward", "press howto.Show true", "wait 0.5");
         Assert.NotNull(Find("HowTo"));
@@ -342,7 +342,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_SoundAndMusic()
+    public void SoundAndMusic()
     {
         var source = Find("Audio").GetComponent<AudioSource>();
         Do("press AudioManager.Playsound 3");
