@@ -17,11 +17,11 @@ public class GameTests
 
     public GameTests()
     {
+        Game.Open();
+        // Open runs a last frame of the scene before: what it writes or logs belongs to the test before.
+        PlayerPrefs.DeleteAll();
         Advertisement.Next = ShowResult.Finished;
         Engine.Log = log.Add;
-        Game.Open();
-        // Open runs a last frame of the scene before, which writes PlayerPrefs.
-        PlayerPrefs.DeleteAll();
         Do("press UIManager.Clickplay");
     }
 
